@@ -48,6 +48,8 @@ namespace Resolver
 	{
 		private int m_Id;
 
+		private IDeviceDetection m_Detection;
+
 		private IDataSpatialApplicationsResolver m_pWsSpAppDataResolver;
 
 		/// <summary>
@@ -56,6 +58,7 @@ namespace Resolver
 		/// </summary>
 		public unsafe AudioSpatialAppsResolver(IDeviceDetection detection, IThreadSafeList<ConnectedDevice> devices, IEnumerable<IDataSpatialApplicationsResolver> pWsSpAppDataResolvers)
 		{
+			m_Detection = detection;
 			if (detection != null)
 			{
 				detection.DeviceAdded += DeviceAdded;
@@ -207,10 +210,15 @@ namespace Resolver
 		}
 
 		/// <summary>
-		/// Nothing to release here; the package stops the native module.
+		/// Unsubscribes from device events; the package stops the native module.
 		/// </summary>
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
+			if (disposing && m_Detection != null)
+			{
+				m_Detection.DeviceAdded -= DeviceAdded;
+				m_Detection.DeviceRemoved -= DeviceRemoved;
+			}
 		}
 
 		public void Dispose()

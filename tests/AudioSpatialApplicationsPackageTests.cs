@@ -59,6 +59,9 @@ public class AudioSpatialApplicationsPackageTests : IDisposable
 		m_Detection.Arrive(3);
 		m_Detection.Leave(1);
 		Assert.Equal(new[] { 2, 3 }, NativeMethods.Devices);
+		m_Container.Dispose();
+		m_Detection.Arrive(4);
+		Assert.Equal(new[] { 2, 3 }, NativeMethods.Devices);
 	}
 
 	[Fact]
