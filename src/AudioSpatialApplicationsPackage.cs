@@ -64,59 +64,36 @@ namespace Resolver
 				detection.DeviceAdded += DeviceAdded;
 				detection.DeviceRemoved += DeviceRemoved;
 			}
-			IEnumerator<ConnectedDevice> enumerator = devices.List.GetEnumerator();
-			try
+			foreach (ConnectedDevice connectedDevice in devices.List)
 			{
-				while (enumerator.MoveNext())
+				CDeviceInstM cDeviceInstM = null;
+				CDeviceInstM cDeviceInstM2 = new CDeviceInstM(connectedDevice.Device);
+				bool flag = false;
+				// The wrapper is disposed exactly once: in the finally block if the native
+				// call throws, otherwise just after the call. Its pointer is valid only until
+				// that Dispose.
+				try
 				{
-					CDeviceInstM cDeviceInstM = null;
-					CDeviceInstM cDeviceInstM2 = new CDeviceInstM(enumerator.Current.Device);
-					bool flag = false;
-					// The wrapper is disposed exactly once: in the finally block if the native
-					// call throws, otherwise just after the call. Its pointer is valid only until
-					// that Dispose.
-					try
-					{
-						cDeviceInstM = cDeviceInstM2;
-						NativeMethods.Feature_AddDevice((sDeviceInst*)((void*)cDeviceInstM.DeviceInst()));
-						flag = true;
-					}
-					finally
-					{
-						if (!flag && cDeviceInstM2 != null)
-						{
-							cDeviceInstM2.Dispose();
-						}
-					}
-					cDeviceInstM.Dispose();
+					cDeviceInstM = cDeviceInstM2;
+					NativeMethods.Feature_AddDevice((sDeviceInst*)((void*)cDeviceInstM.DeviceInst()));
+					flag = true;
 				}
-			}
-			finally
-			{
-				if (enumerator != null)
+				finally
 				{
-					enumerator.Dispose();
-				}
-			}
-			IEnumerator<IDataSpatialApplicationsResolver> enumerator2 = pWsSpAppDataResolvers.GetEnumerator();
-			try
-			{
-				while (enumerator2.MoveNext())
-				{
-					IDataSpatialApplicationsResolver current = enumerator2.Current;
-					// If several resolvers have Id 0, the last one enumerated wins. If none does,
-					// the field stays null.
-					if (current.Id == 0)
+					if (!flag && cDeviceInstM2 != null)
 					{
-						m_pWsSpAppDataResolver = current;
+						cDeviceInstM2.Dispose();
 					}
 				}
+				cDeviceInstM.Dispose();
 			}
-			finally
+			foreach (IDataSpatialApplicationsResolver resolver in pWsSpAppDataResolvers)
 			{
-				if (enumerator2 != null)
+				// If several resolvers have Id 0, the last one enumerated wins. If none does,
+				// the field stays null.
+				if (resolver.Id == 0)
 				{
-					enumerator2.Dispose();
+					m_pWsSpAppDataResolver = resolver;
 				}
 			}
 			// Id is the native module's process id and is read only after all existing devices
